@@ -58,8 +58,7 @@ namespace TestProject
 
             // Vertex order in each triangle sets face orientation; the two faces here list shared
             // vertices 0 and 1 in opposite order.
-            var pfm = new PolyfaceMesh(points, triangles);
-            return pfm;
+            return new PolyfaceMesh(points, triangles);
         }
 
         internal static PolyfaceMesh GetPFM2()
@@ -76,8 +75,7 @@ namespace TestProject
                 new Triangle(0, 1, 2),
             };
 
-            var pfm = new PolyfaceMesh(points, triangles);
-            return pfm;
+            return new PolyfaceMesh(points, triangles);
         }
 
         internal static PolyfaceMesh GetPFM3()
@@ -96,8 +94,7 @@ namespace TestProject
                 new Triangle(1, 0, 3)
              };
 
-            var pfm = new PolyfaceMesh(points, triangles);
-            return pfm;
+            return new PolyfaceMesh(points, triangles);
         }
 
         /// <summary>
