@@ -127,11 +127,10 @@ namespace TestProject
                     pfm.Triangles.Count);
                 if (success)
                 {
-                    Bentley.Interop.MicroStationDGN.Element dgnElem = null;
                     var app = Utilities.ComApp;
                     // tempElm holds the native descriptor address written by the call above; it
                     // stays 0 if nothing was written.
-                    dgnElem = app.MdlCreateElementFromElementDescrP(tempElm);
+                    var dgnElem = app.MdlCreateElementFromElementDescrP(tempElm);
                     if (!dgnElem.IsValid)
                         throw new Exception("elm is not valid");
 
@@ -181,8 +180,7 @@ namespace TestProject
                     pfm.Triangles.Count);
                 if (success)
                 {
-                    Bentley.Interop.MicroStationDGN.Element dgnElem = null;
-                    dgnElem = app.MdlCreateElementFromElementDescrP(tempElm);
+                    var dgnElem = app.MdlCreateElementFromElementDescrP(tempElm);
                     if (!dgnElem.IsValid)
                         throw new Exception("elm is not valid");
 
