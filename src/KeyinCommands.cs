@@ -56,8 +56,6 @@ namespace TestProject
                 new Triangle(4, 2, 7)
             };
 
-            // Vertex order in each triangle sets face orientation; the two faces here list shared
-            // vertices 0 and 1 in opposite order.
             return new PolyfaceMesh(points, triangles);
         }
 
@@ -88,6 +86,8 @@ namespace TestProject
                 new ManagedPoint3D(1229.9669046699125,1140.48879589635,189.7006373393014)
             };
 
+            // Vertex order in each triangle sets face orientation; the two faces here list shared
+            // vertices 0 and 1 in opposite order.
             var triangles = new List<Triangle>
             {
                 new Triangle(0, 1, 2),
